@@ -99,8 +99,9 @@ public class InputScript : LaneScript {
                 // the stick fires once.
                 if(Input.GetAxis ("CustomHol") == -1) {
                     int keyNum = 7;
-                    AddKey(keyNum);
+                    GameObject note = AddKey(keyNum);
                     inputedKeyList.Add(keyNum.ToString());
+                    GameObject.Find("SongObject").GetComponent<SongScript>().CheckAnswer(keyNum, note);
                 }
             }
             // Stored every frame so the next frame can detect a change.

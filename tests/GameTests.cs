@@ -100,6 +100,18 @@ public class GameTests
     }
 
     [Fact]
+    public void HorizontalAxisLaneSevenIsCheckedOnNormal()
+    {
+        InputScript input = Play("#00119:01\n#00111:0001\n", "CustomHol=-1", "");
+        Assert.Equal(Color.green, ColorOf(Notes("Lane7")[0]));
+        Assert.Equal(2, Notes("Lane7").Count);
+
+        // The lane-7 chord is cleared, so lane 1 clears the chart.
+        Program.RunFrame(input, "JoystickButton2");
+        Assert.Equal("2", TaskCount());
+    }
+
+    [Fact]
     public void NoteFallsFiveUnitsASecondUntilStopped()
     {
         InputScript input = Play(Chart, "JoystickButton2", "", "");
