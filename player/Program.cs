@@ -1,6 +1,7 @@
 // Does the part of Unity's scene and player window on the engine stand-in: builds the objects the
 // scripts look up, runs one frame for each line of standard input and prints the scene as text.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Text;
@@ -81,21 +82,21 @@ public static class Program
     /// </summary>
     public static void RunFrame(InputScript input, string line)
     {
-        string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        foreach(string word in words) {
+        var clicks = new List<string>();
+        foreach(string word in line.Split(' ', StringSplitOptions.RemoveEmptyEntries)) {
             string[] axis = word.Split('=');
             if(axis.Length == 2) {
                 Input.axes[axis[0]] = float.Parse(axis[1], CultureInfo.InvariantCulture);
-            }else if(word != "premium" && word != "normal") {
+            }else if(word == "premium" || word == "normal") {
+                clicks.Add(word);
+            }else{
                 Input.keysDown.Add(Enum.Parse<KeyCode>(word));
             }
         }
         Engine.RunFrame(FrameTime);
-        foreach(string word in words) {
-            if(word == "premium" || word == "normal") {
-                // The buttons' onClick.
-                input.SetInputType(word);
-            }
+        foreach(string click in clicks) {
+            // The buttons' onClick.
+            input.SetInputType(click);
         }
     }
 
