@@ -113,7 +113,7 @@ public class SongScript : LaneScript {
         string[] header = {"PLAYER", "GENRE", "TITLE", "ARTIST", "BPM", "MIDIFILE", "PLAYLEVEL", "RANK", "VOLWAV", "TOTAL", "StageFile"};
 
         for(int i = 0; i < header.Length; i++){
-            if(header[i].IndexOf(s) >= 1){
+            if(s.IndexOf(header[i]) >= 1){
                 return i;
             }
         }
@@ -123,6 +123,9 @@ public class SongScript : LaneScript {
         if(m.Success){
             int meas = int.Parse(m.Groups[1].ToString());
             int ch = int.Parse(m.Groups[2].ToString());
+            // Only the key channels 11-15, 18 and 19 are lane notes; background sound, BPM, scratch
+            // (16) and the other channels are skipped.
+            if(ch < 11 || ch > 19 || ch == 16 || ch == 17) return -1;
             var commands = m.Groups[3].ToString().ToCharArray();
             float lineLength = 8;
             // Each measure is 8 units split evenly among its two-character slots; "00110000" gives
@@ -132,8 +135,8 @@ public class SongScript : LaneScript {
                 StringBuilder sb = new StringBuilder();
                 sb.Append(commands[i*2]);
                 sb.Append(commands[i*2+1]);
-                // Slots are read as hex pairs; "00" means no note.
-                int num = Convert.ToInt32(sb.ToString(), 16);
+                // Slots hold base-36 object numbers such as "0Z"; only "00" means no note.
+                int num = sb.ToString() == "00" ? 0 : 1;
                 if(num > 0)
                 {
                     int keyNum = (ch%10);

@@ -8,9 +8,11 @@ using Xunit;
 // One class, so that the tests, which share the engine's one scene, run one after another.
 public class GameTests
 {
-    // Lanes 1 and 6 at 8 form the first chord, lanes 2 and 7 at 12 the second, lane 5 at 16 the last.
+    // Lanes 1 and 6 at 8 form the first chord, lanes 2 and 7 at 12 the second, lane 5 at 16 the last
+    // (object "0Z", base 36); background sound (01), BPM (03), scratch (16) and channel 10 are no lane notes.
     const string Chart = "#PLAYER 1\r\n#TITLE test\r\n\r\n#00111:0100\r\n#00118:01000000\r\n"
-                         + "#00112:00000100\r\n#00119:0001\r\n#00215:01\r\n";
+                         + "#00112:00000100\r\n#00119:0001\r\n#00215:0Z\r\n"
+                         + "#00101:01000200\r\n#00103:78\r\n#00116:01\r\n#00110:01\r\n";
 
     // Builds the program's scene on a chart of its own and runs the first frame, then the given ones.
     static InputScript Play(string chart, params string[] frames)
