@@ -136,8 +136,7 @@ public class SongScript : LaneScript {
                 sb.Append(commands[i*2]);
                 sb.Append(commands[i*2+1]);
                 // Slots hold base-36 object numbers such as "0Z"; only "00" means no note.
-                int num = sb.ToString() == "00" ? 0 : 1;
-                if(num > 0)
+                if(sb.ToString() != "00")
                 {
                     int keyNum = (ch%10);
                     // Channel digits 8 and 9 are shifted to lanes 6 and 7.
